@@ -1,0 +1,7 @@
+public class WaitingSharingGUI : GUINode 
+{
+    public void ButtonCancelOnClick()
+    {
+        GUIManager.SharedInstance.Hide(GUIManager.GUINames.WaitingSharingGUI);
+    }
+}
