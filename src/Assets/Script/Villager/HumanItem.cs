@@ -27,12 +27,12 @@ public class HumanItem : ConsumableItem
 	protected override void UpdateIdle() {		
 		transform.localScale = transform.localScale + (Vector3.one - transform.localScale)* Utils.TimeLinearScale(10);
 		if (GameContext.Instance.GamePlayModel.PlayerModel.InfectedTime <= 0) {
-			m_state = EState.WAITING_FOR_REMOVAL;
+			m_state = STATE_VANISH;
 		}
 		if (m_attachedVillager == null) {
-			m_state = EState.WAITING_FOR_REMOVAL;
+			m_state = STATE_VANISH;
 		} else if (m_attachedVillager.Life <= 0 || m_attachedVillager.IsInTheHouse) {
-			m_state = EState.WAITING_FOR_REMOVAL;
+			m_state = STATE_VANISH;
 		} else {
 			UpdateCollision();
 			Vector3 position = m_attachedVillager.transform.localPosition;

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class AedesSpawner : MonoBehaviour
+{
+	public Bounds Area;
+}

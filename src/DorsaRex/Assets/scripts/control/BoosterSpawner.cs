@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BoosterSpawner : MonoBehaviour
+{
+	public Bounds Area;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class FlowerSpawner : MonoBehaviour
+{
+	public Bounds Area;
+}

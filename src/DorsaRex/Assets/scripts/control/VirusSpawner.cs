@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class VirusSpawner : MonoBehaviour
+{
+	public Bounds Area;
+}
