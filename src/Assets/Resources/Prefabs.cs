@@ -33,9 +33,9 @@ public static class Prefabs
 		Engine.RegisterPrefab("Player/DengueGod", DengueGod);
 		Engine.RegisterPrefab("Player/PlayerScientist", PlayerScientist);
 		Engine.RegisterPrefab("Villager/Adult", Adult);
-		Engine.RegisterPrefab("Villager/Teacher", delegate { return Villager<Teacher>("Teacher"); });
-		Engine.RegisterPrefab("Villager/Doctor", delegate { return Villager<Doctor>("Doctor"); });
-		Engine.RegisterPrefab("Villager/Scientist", delegate { return Villager<Scientist>("Scientist"); });
+		Engine.RegisterPrefab("Villager/Teacher", delegate { return Villager<Teacher>("Teacher").gameObject; });
+		Engine.RegisterPrefab("Villager/Doctor", delegate { return Villager<Doctor>("Doctor").gameObject; });
+		Engine.RegisterPrefab("Villager/Scientist", delegate { return Villager<Scientist>("Scientist").gameObject; });
 		Engine.RegisterPrefab("Villager/Exterminator", Exterminator);
 		Engine.RegisterPrefab("Aedes/AedesMale", delegate { return Aedes<AedesMale>("AedesMale").gameObject; });
 		Engine.RegisterPrefab("Aedes/AedesKamikaze", delegate { return Aedes<AedesKamikaze>("AedesKamikaze").gameObject; });
