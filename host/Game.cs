@@ -54,6 +54,7 @@ public class Game
 				Engine.HoldKey(key);
 				Frames(Number(words, 2, 1));
 				Engine.ReleaseKey(key);
+				Frames(1);
 				break;
 			case "show":
 				reply = Show();
