@@ -188,8 +188,9 @@ public class Game
 		}
 		GamePlayModel model = GameContext.Instance.GamePlayModel;
 		PlayerModel player = model.PlayerModel;
-		text.AppendLine(string.Format("settings: sound {0} english {1} tutorial {2} facts {3} warnings {4} | language {5} | best score {6}",
-			player.EnableSound, player.EnableEnglish, player.EnableTutorial, player.EnableScienceFact, player.EnableEnemyWarning, Localization.language, player.BestMosquitoScore));
+		text.AppendLine(string.Format("settings: sound {0} english {1} tutorial {2} facts {3} warnings {4} | language {5} | best score {6} | ads {7}",
+			player.EnableSound, player.EnableEnglish, player.EnableTutorial, player.EnableScienceFact, player.EnableEnemyWarning, Localization.language, player.BestMosquitoScore,
+			UnityEngine.Advertisements.Advertisement.isInitialized ? "initialised" : "off"));
 		text.AppendLine(string.Format("play: time {0:F1} s | score {1} | boost {2}% {3} ms | infected {4} {5} ms | spawned mosquitoes {6}",
 			player.GamePlayTime, player.MosquitoScore, player.BoostingPower, player.BoostingTime, player.InfectedType, player.InfectedTime, player.SpawnedMosquitoes));
 		if (model.Player != null)

@@ -5,8 +5,6 @@ using Xunit;
 // One short test a job of PLAN.md, played from the scene a player starts in.
 public class JobTests
 {
-	const string Quiet = "EnableTutorial=0 EnableScienceFact=0 EnableEnemyWarning=0";
-
 	[Fact]
 	public void StartShowsTheMainMenuWithTheSavedSettingsAndInitialisesAds()
 	{
@@ -71,7 +69,7 @@ public class JobTests
 	[Fact]
 	public void TheGodFliesWhereTheKeysAndTouchesSteerAndTheCameraFollows()
 	{
-		using (Play play = new Play(Quiet))
+		using (Play play = new Play(Play.Quiet))
 		{
 			play.ToAdventure();
 			Transform god = play.Model.Player.transform;
@@ -90,7 +88,7 @@ public class JobTests
 	[Fact]
 	public void ItemsFromTheSpawnersChangeTheGod()
 	{
-		using (Play play = new Play(Quiet))
+		using (Play play = new Play(Play.Quiet))
 		{
 			play.ToAdventure();
 			play.Player.Life = 50000;
@@ -110,6 +108,8 @@ public class JobTests
 			Assert.Equal(virus.InfectedType, play.Player.InfectedType);
 			Assert.StartsWith("[ff00ff]Dengue virus", Play.Find<IngameHUDGUI>().LabelVirusDescription.text);
 			Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<HumanItem>());
+			play.Do("seconds 3.5");
+			Assert.False(Play.Find<IngameHUDGUI>().ObjectVirusDescription.activeSelf);
 
 			int mosquitoes = play.Model.AedesMinions.Count;
 			ItemsSpawnerController.Instance.SpawnAedes();
@@ -121,7 +121,7 @@ public class JobTests
 	[Fact]
 	public void TheKamikazeAttackMakesTheVillagerSickAndDropsMosquitoes()
 	{
-		using (Play play = new Play(Quiet))
+		using (Play play = new Play(Play.Quiet))
 		{
 			play.ToAdventure();
 			play.Do("seconds 10");
@@ -149,7 +149,7 @@ public class JobTests
 	[Fact]
 	public void AVillagerWhoDiesIsAVictimAndIsBredAgain()
 	{
-		using (Play play = new Play(Quiet))
+		using (Play play = new Play(Play.Quiet))
 		{
 			play.ToAdventure();
 			Villager villager = play.Model.Villagers[0];
@@ -193,7 +193,7 @@ public class JobTests
 	[Fact]
 	public void PauseOpensTheInGameMenu()
 	{
-		using (Play play = new Play(Quiet))
+		using (Play play = new Play(Play.Quiet))
 		{
 			play.ToAdventure();
 			Assert.Contains("gui: IngameMenuGUI, IngameHUDGUI", play.Do("key Escape", "frames 1"));
@@ -215,7 +215,7 @@ public class JobTests
 	[Fact]
 	public void GameOverShowsTheScoreBoardAndSavesTheBestScore()
 	{
-		using (Play play = new Play(Quiet))
+		using (Play play = new Play(Play.Quiet))
 		{
 			play.ToAdventure();
 			play.Do("seconds 3");
@@ -265,7 +265,7 @@ public class JobTests
 	[Fact]
 	public void CameraDragMovesTheCameraThatSpringsBackInsideTheMap()
 	{
-		using (Play play = new Play(Quiet))
+		using (Play play = new Play(Play.Quiet))
 		{
 			play.ToAdventure();
 			play.Do("click IngameHUDGUI ButtonPauseOnlick");
@@ -289,7 +289,7 @@ public class JobTests
 	[Fact]
 	public void TheFpsCounterTheClockAndTheMasterDataRun()
 	{
-		using (Play play = new Play(Quiet))
+		using (Play play = new Play(Play.Quiet))
 		{
 			Assert.True(GameContext.Instance.MasterDataModel.IsReady);
 			play.ToAdventure();

@@ -12,6 +12,7 @@ using Xunit;
 /// </summary>
 public sealed class Play : IDisposable
 {
+	public const string Quiet = "EnableTutorial=0 EnableScienceFact=0 EnableEnemyWarning=0";
 	public readonly string Prefs = Path.GetTempFileName();
 	public Game Game;
 	public string Last;

@@ -6,8 +6,6 @@ using Xunit;
 // The rules and branches that the jobs rest on.
 public class RuleTests
 {
-	const string Quiet = "EnableTutorial=0 EnableScienceFact=0 EnableEnemyWarning=0";
-
 	[Fact]
 	public void EnemyWarningsComeInTheirOrderAndOnlyWhenSwitchedOn()
 	{
@@ -25,7 +23,7 @@ public class RuleTests
 			Assert.Contains(play.Model.Villagers, v => v is Teacher);
 			Assert.Contains(play.Model.Villagers, v => v is Scientist);
 		}
-		using (Play play = new Play(Quiet))
+		using (Play play = new Play(Play.Quiet))
 		{
 			play.ToAdventure();
 			play.Model.BreedingModel.InstantMosquitoBreed = 2;
@@ -44,7 +42,7 @@ public class RuleTests
 			play.Take(Play.Find<Flower>().gameObject);
 			Assert.Equal(Localization.Get("Fact.Flower"), Play.Find<ScienceFactGUI>().LabelContent.text);
 		}
-		using (Play play = new Play(Quiet))
+		using (Play play = new Play(Play.Quiet))
 		{
 			play.ToAdventure();
 			ItemsSpawnerController.Instance.SpawnFlower();
@@ -56,7 +54,7 @@ public class RuleTests
 	[Fact]
 	public void BreedingStopsAtTheMaximumCounts()
 	{
-		using (Play play = new Play(Quiet))
+		using (Play play = new Play(Play.Quiet))
 		{
 			play.ToAdventure();
 			play.Model.BreedingModel.InstantVillagerBreed = 50;
@@ -89,7 +87,7 @@ public class RuleTests
 	[Fact]
 	public void InGameMenuTogglesOnlySaveOnceTheSettingsPanelIsOpened()
 	{
-		using (Play play = new Play(Quiet))
+		using (Play play = new Play(Play.Quiet))
 		{
 			play.ToAdventure();
 			play.Do("key Escape", "toggle IngameMenuGUI 4 on");
@@ -103,7 +101,7 @@ public class RuleTests
 	[Fact]
 	public void ALowerScoreKeepsTheSavedBest()
 	{
-		using (Play play = new Play(Quiet + " MosquitoScore=100000"))
+		using (Play play = new Play(Play.Quiet + " MosquitoScore=100000"))
 		{
 			play.ToAdventure();
 			play.Player.Life = 10;
@@ -117,7 +115,7 @@ public class RuleTests
 	[Fact]
 	public void AnInfectionLeavesImmunityAndTheSecondOneKills()
 	{
-		using (Play play = new Play(Quiet))
+		using (Play play = new Play(Play.Quiet))
 		{
 			play.ToAdventure();
 			Villager villager = play.Model.Villagers[0];
@@ -141,7 +139,7 @@ public class RuleTests
 	[Fact]
 	public void HumanItemsGoWhenTheGodIsNoLongerInfected()
 	{
-		using (Play play = new Play(Quiet))
+		using (Play play = new Play(Play.Quiet))
 		{
 			play.ToAdventure();
 			play.Do("seconds 10");
@@ -161,7 +159,7 @@ public class RuleTests
 	[Fact]
 	public void TheGodTurnsBackAtTheMapEdge()
 	{
-		using (Play play = new Play(Quiet))
+		using (Play play = new Play(Play.Quiet))
 		{
 			play.ToAdventure();
 			Transform god = play.Model.Player.transform;

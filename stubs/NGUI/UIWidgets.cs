@@ -15,7 +15,6 @@ public class UIWidget : MonoBehaviour
 	public float alpha = 1f;
 	public int width = 100;
 	public int height = 100;
-	public int depth;
 }
 
 public class UIPanel : MonoBehaviour
@@ -64,5 +63,4 @@ public class UISlider : MonoBehaviour
 
 public class UIInput : MonoBehaviour
 {
-	public string value = "";
 }

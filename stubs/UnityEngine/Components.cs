@@ -62,12 +62,6 @@ namespace UnityEngine
 		}
 
 		public void SetFloat(string name, float value) { m_floats[name] = value; }
-
-		public float GetFloat(string name)
-		{
-			float value;
-			return m_floats.TryGetValue(name, out value) ? value : 0f;
-		}
 	}
 
 	public class Renderer : Component

@@ -295,14 +295,6 @@ namespace UnityEngine
 
 		static float Divide(float a, float b) { return b == 0f ? 0f : a / b; }
 
-		public int childCount { get { return m_children.Count; } }
-		public Transform GetChild(int index) { return m_children[index]; }
-
-		public Transform Find(string name)
-		{
-			return m_children.Find(delegate(Transform t) { return t.name == name; });
-		}
-
 		public IEnumerator GetEnumerator() { return new List<Transform>(m_children).GetEnumerator(); }
 	}
 }
