@@ -224,7 +224,13 @@ public class Game
 		{
 			counts.Add(pair.Key + " " + pair.Value);
 		}
-		text.AppendLine("on the map: " + string.Join(", ", counts) + " | sick villagers " + sick + " | items " + UnityEngine.Object.FindObjectsOfType<ConsumableItem>().Length);
+		List<string> items = new List<string>();
+		foreach (ConsumableItem item in UnityEngine.Object.FindObjectsOfType<ConsumableItem>())
+		{
+			items.Add(item.GetType().Name + " at " + item.transform.localPosition);
+		}
+		text.AppendLine("on the map: " + string.Join(", ", counts) + " | sick villagers " + sick);
+		text.AppendLine("items: " + string.Join(", ", items));
 		return text.ToString().TrimEnd();
 	}
 }
