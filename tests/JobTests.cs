@@ -100,7 +100,7 @@ public class JobTests
 			play.Take(Play.Find<BoosterItem>().gameObject);
 			Assert.True(play.Player.BoostingPower > 0);
 			play.Do("frames 1");
-			Assert.NotEqual("", Play.Find<IngameHUDGUI>().LabelBoosterDesc.text);
+			Assert.StartsWith("Item effect +" + play.Player.BoostingPower + "% - ", Play.Find<IngameHUDGUI>().LabelBoosterDesc.text);
 
 			ItemsSpawnerController.Instance.SpawnVirus();
 			VirusItem virus = Play.Find<VirusItem>();

@@ -173,7 +173,7 @@ public class AdventureSceneController : MonoState
 				if (GameContext.Instance.GamePlayModel.PlayerModel.BoostingPower > 0)
 				{
 					m_ingameHUD.LabelBoosterDesc.text = string.Format( Localization.Get("Common.ItemEffect"),
-					                                             GameContext.Instance.GamePlayModel.PlayerModel.BoostingPower/100,
+					                                             GameContext.Instance.GamePlayModel.PlayerModel.BoostingPower,
 					                                             GameContext.Instance.GamePlayModel.PlayerModel.BoostingTime/1000);
 				}
 				else
