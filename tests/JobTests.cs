@@ -14,6 +14,7 @@ public class JobTests
 			Assert.Equal(0, play.Player.EnableEnglish);
 			Assert.Equal(42, play.Player.BestMosquitoScore);
 			Assert.Equal("Vietnamese", Localization.language);
+			Assert.Equal("Arial", MenuFont());
 			Assert.True(UnityEngine.Advertisements.Advertisement.isInitialized);
 		}
 	}
@@ -23,7 +24,13 @@ public class JobTests
 	{
 		using (Play play = new Play())
 		{
-			play.Do("seconds 1.2", "toggle MainMenuGUI 1 off", "toggle MainMenuGUI 2 off", "toggle MainMenuGUI 5 off");
+			play.Do("seconds 1.2");
+			Assert.Equal("Comic", MenuFont());
+			play.Do("toggle MainMenuGUI 2 off");
+			Assert.Equal("Arial", MenuFont());
+			play.Do("toggle MainMenuGUI 2 on");
+			Assert.Equal("Comic", MenuFont());
+			play.Do("toggle MainMenuGUI 1 off", "toggle MainMenuGUI 2 off", "toggle MainMenuGUI 5 off");
 			Assert.Equal(0f, AudioListener.volume);
 			Assert.Equal("Vietnamese", Localization.language);
 			Assert.Equal("Vietnamese", Localization.Get("Common.Skill") == "Kỹ năng:" ? "Vietnamese" : "English");
@@ -35,6 +42,15 @@ public class JobTests
 			Assert.Equal(1, play.Player.EnableTutorial);
 			Assert.Contains(UIToggle.list, t => t.group == 1 && t.name == "off" && t.value);
 		}
+	}
+
+	// The one font that all the main menu's labels carry.
+	static string MenuFont()
+	{
+		UILabel[] labels = Play.Find<MainMenuGUI>().GetComponentsInChildren<UILabel>();
+		Assert.NotEmpty(labels);
+		Assert.All(labels, label => Assert.Same(labels[0].bitmapFont, label.bitmapFont));
+		return labels[0].bitmapFont != null ? labels[0].bitmapFont.name : null;
 	}
 
 	[Fact]

@@ -39,6 +39,7 @@ public class CommonResources
 			if (s_instance == null)
 			{
 				s_instance = new CommonResources();
+				s_instance.Load();
 			}
 			return s_instance;
 		}
