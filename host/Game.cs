@@ -203,7 +203,7 @@ public class Game
 		}
 		foreach (University university in UnityEngine.Object.FindObjectsOfType<University>())
 		{
-			text.AppendLine(string.Format("university: education {0} | coils {1} curtains {2} sprays {3}",
+			text.AppendLine(string.Format("university" + OnScreen(university.transform.position) + ": education {0} | coils {1} curtains {2} sprays {3}",
 				university.EducationLevel, university.PesticideCoilsReserve, university.PesticideCurtainsReserve, university.PesticideSpraysReserve));
 		}
 		Dictionary<string, int> kinds = new Dictionary<string, int>();
@@ -227,10 +227,33 @@ public class Game
 		List<string> items = new List<string>();
 		foreach (ConsumableItem item in UnityEngine.Object.FindObjectsOfType<ConsumableItem>())
 		{
-			items.Add(item.GetType().Name + " at " + item.transform.localPosition);
+			items.Add(item.GetType().Name + " at " + item.transform.localPosition + OnScreen(item.transform.position));
+		}
+		foreach (AedesBountyItem item in UnityEngine.Object.FindObjectsOfType<AedesBountyItem>())
+		{
+			items.Add("AedesBountyItem at " + item.transform.localPosition + OnScreen(item.transform.position));
 		}
 		text.AppendLine("on the map: " + string.Join(", ", counts) + " | sick villagers " + sick);
 		text.AppendLine("items: " + string.Join(", ", items));
 		return text.ToString().TrimEnd();
+	}
+
+	// where the main camera shows a point, in whole pixels, as " on screen (px, py)": the point that a touch there
+	// reaches, the inverse of the camera's ScreenPointToRay; empty when the point is behind the camera
+	static string OnScreen(Vector3 point)
+	{
+		Camera camera = Camera.main;
+		if (camera == null)
+		{
+			return "";
+		}
+		Vector3 local = Quaternion.Inverse(camera.transform.rotation) * (point - camera.transform.position);
+		if (local.z <= 0f)
+		{
+			return "";
+		}
+		float focal = Screen.height * 0.5f / (float)Math.Tan(camera.fieldOfView * 0.5f * Mathf.Deg2Rad);
+		return string.Format(" on screen ({0}, {1})", Mathf.RoundToInt(local.x / local.z * focal + Screen.width * 0.5f),
+			Mathf.RoundToInt(local.y / local.z * focal + Screen.height * 0.5f));
 	}
 }

@@ -28,6 +28,7 @@ public sealed class Play : IDisposable
 	{
 		Forget(typeof(GameContext), "s_instance");
 		Forget(typeof(GUIManager), "s_instance");
+		Forget(typeof(CommonResources), "s_instance");
 		Forget(typeof(Singleton<EventsModel>), "s_instance");
 		Forget(typeof(Singleton<StateManager>), "s_instance");
 		typeof(UnityEngine.Advertisements.Advertisement).GetProperty("isInitialized").SetValue(null, false);

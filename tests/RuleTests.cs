@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -211,9 +212,13 @@ public class RuleTests
 			play.Do("seconds 1.2", "click MainMenuGUI PlayButtonOnClick", "click ChooseSideGUI OnHumanButtonClick", "frames 5");
 			PlayerScientistController scientist = play.Model.PlayerScientist;
 			AedesMinion aedes = play.Model.AedesMinions[0];
-			aedes.transform.localPosition = scientist.transform.localPosition + new Vector3(0.5f, 5f, 0f);
+			aedes.transform.localPosition = scientist.transform.localPosition + new Vector3(-5f, 5f, 4f);
 			aedes.Kill();
-			play.Do("seconds 2.5", "click MinigameStar OnClick", "frames 1", "click MinigameStar OnClick", "seconds 5");
+			play.Do("seconds 2.5");
+			play.Do("touch " + ScreenPlace(play, "AedesBountyItem at"), "seconds 3");
+			Assert.True(scientist.ItemsCount > 0);
+			play.Do("touch " + ScreenPlace(play, "university"), "seconds 2.5");
+			play.Do("click MinigameStar OnClick", "frames 1", "click MinigameStar OnClick", "seconds 5");
 			University university = Play.Find<University>();
 			Assert.Equal(6, university.EducationLevel);
 			Assert.Equal(2, university.PesticideCoilsReserve);
@@ -221,6 +226,14 @@ public class RuleTests
 			play.Do("seconds 60");
 			Assert.Equal(5, university.EducationLevel);
 		}
+	}
+
+	// "px py" of the first thing that show places on the screen after that text
+	static string ScreenPlace(Play play, string what)
+	{
+		Match place = Regex.Match(play.Do("show"), Regex.Escape(what) + @"[^,:]*(, [^,:]*, [^,:]*)? on screen \((\d+), (\d+)\)");
+		Assert.True(place.Success, play.Last);
+		return place.Groups[2].Value + " " + place.Groups[3].Value;
 	}
 
 	[Fact]
