@@ -138,6 +138,23 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void TheExterminatorRecoversFromAnInfectionWithImmunity()
+	{
+		using (Play play = new Play())
+		{
+			play.Do("seconds 1.2", "click MainMenuGUI PlayButtonOnClick", "click ChooseSideGUI OnHumanButtonClick", "frames 5");
+			Play.Find<University>().EducationLevel = 80;
+			play.Do("frames 1", "click IngameHumanHUDGUI ButtonExterminatorOnclick", "frames 1");
+			Villager exterminator = play.Model.Villagers.Find(v => v is Exterminator);
+			exterminator.Sick(1);
+			play.Do("seconds 11");
+			Assert.Equal(0, exterminator.InfectedType);
+			Assert.Equal(1, exterminator.ImmunityMask);
+			Assert.True(exterminator.Life > 0);
+		}
+	}
+
+	[Fact]
 	public void HumanItemsGoWhenTheGodIsNoLongerInfected()
 	{
 		using (Play play = new Play(Play.Quiet))

@@ -301,7 +301,7 @@ public class Exterminator : Villager {
 			return;
 		}
 		
-		if (m_infectedType == 0) {
+		if (m_infectedType == InfectedType.NONE) {
 			m_infectedTimeOut = 0;
 			if (m_sickEffect != null) {	
 				Destroy(m_sickEffect);
@@ -333,11 +333,11 @@ public class Exterminator : Villager {
 			int ms = (int) (Time.deltaTime * 1000);
 			m_infectedTimeOut -= ms;
 			m_life -= Random.Range(0, ms);
-		} else if (m_infectedType != 0) {
+		} else if (m_infectedType != InfectedType.NONE) {
 			m_immunityMask |= m_infectedType;
 			m_infectionsCount ++;
 			
-			m_infectedType = 0;
+			m_infectedType = InfectedType.NONE;
 			if (m_infectionsCount >= GameContext.Instance.MasterDataModel.MaxToleratedInfections) {
 				m_life = 0;
 			}
