@@ -11,6 +11,8 @@ using UnityEngine;
 /// </summary>
 public class Game
 {
+	const string Help = "commands: frames N | seconds S | click <Component> <Method> | toggle <GUI> <group> on|off | touch <x> <y> [frames] | key <KeyCode> [frames] | show | quit";
+
 	int m_errorsShown;
 
 	public Game(string scene, int seed)
@@ -29,42 +31,51 @@ public class Game
 	{
 		string[] words = command.Trim().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		string reply = null;
-		switch (words.Length == 0 ? "" : words[0])
+		try
 		{
-			case "frames":
-				Frames(Number(words, 1, 1));
-				break;
-			case "seconds":
-				Frames((int)(float.Parse(words[1], CultureInfo.InvariantCulture) / Engine.FrameTime));
-				break;
-			case "click":
-				reply = Click(words[1], words[2]);
-				break;
-			case "toggle":
-				reply = Toggle(words[1], int.Parse(words[2]), words[3]);
-				break;
-			case "touch":
-				Engine.Touch(new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)));
-				Frames(Number(words, 3, 1));
-				Engine.Lift();
-				Frames(1);
-				break;
-			case "key":
-				KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1]);
-				Engine.HoldKey(key);
-				Frames(Number(words, 2, 1));
-				Engine.ReleaseKey(key);
-				Frames(1);
-				break;
-			case "show":
-				reply = Show();
-				break;
-			case "quit":
-				Application.Quit();
-				break;
-			default:
-				reply = "commands: frames N | seconds S | click <Component> <Method> | toggle <GUI> <group> on|off | touch <x> <y> [frames] | key <KeyCode> [frames] | show | quit";
-				break;
+			switch (words.Length == 0 ? "" : words[0])
+			{
+				case "frames":
+					Frames(Number(words, 1, 1));
+					break;
+				case "seconds":
+					Frames((int)(float.Parse(words[1], CultureInfo.InvariantCulture) / Engine.FrameTime));
+					break;
+				case "click":
+					reply = Click(words[1], words[2]);
+					break;
+				case "toggle":
+					reply = Toggle(words[1], int.Parse(words[2]), words[3]);
+					break;
+				case "touch":
+					int touchFrames = Number(words, 3, 1);
+					Engine.Touch(new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)));
+					Frames(touchFrames);
+					Engine.Lift();
+					Frames(1);
+					break;
+				case "key":
+					KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1]);
+					int keyFrames = Number(words, 2, 1);
+					Engine.HoldKey(key);
+					Frames(keyFrames);
+					Engine.ReleaseKey(key);
+					Frames(1);
+					break;
+				case "show":
+					reply = Show();
+					break;
+				case "quit":
+					Application.Quit();
+					break;
+				default:
+					reply = Help;
+					break;
+			}
+		}
+		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is OverflowException || e is ArgumentException)
+		{
+			reply = Help;
 		}
 		StringBuilder output = new StringBuilder();
 		if (reply != null)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -16,6 +17,7 @@ public class JobTests
 			Assert.Equal("Vietnamese", Localization.language);
 			Assert.Equal("Arial", MenuFont());
 			Assert.True(UnityEngine.Advertisements.Advertisement.isInitialized);
+			Assert.StartsWith("commands:", play.Game.Run("click"));
 		}
 	}
 
@@ -191,8 +193,9 @@ public class JobTests
 			play.ToMosquitoSide();
 			Assert.Contains("gui: TutorialGUI", play.Do("frames 1"));
 			Assert.Contains("frozen yes", play.Last);
-			play.Do("touch 500 300", "touch 500 300", "touch 500 300");
+			play.Do("touch 500 300", "touch 500 300");
 			Assert.Contains("frozen yes", play.Last);
+			Assert.True(Play.Find<TutorialGUI>().TutorialPages[2].activeSelf);
 			Assert.Contains("frozen no", play.Do("touch 500 300"));
 			play.Do("key O");
 			Assert.Contains("gui: ScienceFactGUI", play.Last);
@@ -213,6 +216,7 @@ public class JobTests
 		{
 			play.ToAdventure();
 			Assert.Contains("gui: IngameMenuGUI, IngameHUDGUI", play.Do("key Escape", "frames 1"));
+			Assert.True(Play.Find<IngameMenuGUI>().Panel.depth > Play.Find<IngameHUDGUI>().Panel.depth);
 			Vector3 position = play.Model.Player.transform.localPosition;
 			play.Do("frames 10");
 			Assert.Equal(position, play.Model.Player.transform.localPosition);
@@ -275,6 +279,17 @@ public class JobTests
 			Assert.True(university.EducationLevel < 11);
 			play.Do("seconds 1");
 			Assert.InRange(hud.SliderLifeTime.value, 0.01f, 0.6f);
+			Villager doctor = play.Model.Villagers.Find(v => v is Doctor);
+			play.Do("seconds 30");
+			List<Villager> sick = play.Model.Villagers.FindAll(v => v.TypeId == 1 && v.State == Villager.EState.WANDER).GetRange(0, 2);
+			foreach (Villager villager in sick)
+			{
+				villager.Life = 500;
+				villager.transform.localPosition = doctor.transform.localPosition;
+				RVO.Simulator.Instance.setAgentPositionUnity3D(villager.RVOId, doctor.transform.localPosition);
+			}
+			play.Do("frames 2");
+			Assert.Single(sick, v => v.State == Villager.EState.CURING);
 		}
 	}
 

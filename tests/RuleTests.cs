@@ -63,7 +63,7 @@ public class RuleTests
 			play.Do("frames 1");
 			Assert.Equal(GameContext.Instance.MasterDataModel.MaxVillagers, play.Model.Villagers.Count);
 			Assert.Equal(GameContext.Instance.MasterDataModel.MaxAedesMinions, play.Model.AedesMinions.Count);
-			Assert.Equal(510, play.Player.SpawnedMosquitoes);
+			Assert.Equal(GameContext.Instance.MasterDataModel.MaxAedesMinions, play.Player.SpawnedMosquitoes);
 		}
 	}
 
@@ -210,8 +210,9 @@ public class RuleTests
 			AedesMinion male = play.Model.AedesMinions.Find(m => m is AedesMale);
 			male.transform.localPosition = zombie.transform.localPosition;
 			RVO.Simulator.Instance.setAgentPositionUnity3D(male.RVOId, zombie.transform.localPosition);
+			int age = male.Age;
 			play.Do("frames 16");
-			Assert.True(male.Age <= 0);
+			Assert.InRange(male.Age, 1, age - 500);
 			play.Model.AedesMinions.FindAll(m => m is AedesMale).ForEach(m => m.Age = 0);
 			play.Do("frames 1");
 			int life = play.Player.Life;
@@ -290,6 +291,41 @@ public class RuleTests
 			}
 			Assert.Equal(0, counts[1]);
 			Assert.InRange(counts[2], 2800, 3200);
+		}
+	}
+
+	[Fact]
+	public void TheScientistCreditsTheUniversityOnlyWithADeadMosquitoHeBringsBack()
+	{
+		using (Play play = new Play(Play.Quiet))
+		{
+			play.ToAdventure();
+			play.Model.BreedingModel.InstantMosquitoBreed = 2;
+			play.Do("frames 3");
+			Villager scientist = play.Model.Villagers.Find(v => v is Scientist);
+			University university = Play.Find<University>();
+			Vector3 place = university.transform.localPosition + new Vector3(-8f, 5f, 0f);
+			play.Model.AedesMinions[0].transform.localPosition = place;
+			play.Model.AedesMinions[0].Kill();
+			for (int i = 0; i < 1800 && university.EducationLevel == 0; i++)
+			{
+				play.Do("frames 1");
+			}
+			Assert.Equal(6, university.EducationLevel);
+			Vector3 distance = university.transform.localPosition - scientist.transform.localPosition;
+			Assert.True(new Vector2(distance.x, distance.z).magnitude < 1f);
+			play.Model.AedesMinions[0].transform.localPosition = place;
+			play.Model.AedesMinions[0].Kill();
+			for (int i = 0; i < 900 && scientist.State != Villager.EState.COLLECT_BOUNTY; i++)
+			{
+				play.Do("frames 1");
+			}
+			play.Model.AedesBountyItems[0].TimeOut = 1;
+			for (int i = 0; i < 900 && scientist.State == Villager.EState.COLLECT_BOUNTY; i++)
+			{
+				play.Do("frames 1");
+			}
+			Assert.Equal(Villager.EState.WANDER, scientist.State);
 		}
 	}
 }

@@ -85,7 +85,6 @@ public class AedesBreedingController : MonoSingleton<AedesBreedingController>
         int initMosquitoCount = GameContext.Instance.GamePlayModel.AedesMinions.Count;
         int maxMosquitoCount = GameContext.Instance.MasterDataModel.MaxAedesMinions;
         spawnCount = GameContext.Instance.GamePlayModel.BreedingModel.InstantMosquitoBreed;
-		GameContext.Instance.GamePlayModel.PlayerModel.SpawnedMosquitoes += spawnCount;
 
 		if (initMosquitoCount + spawnCount > maxMosquitoCount)
             spawnCount = maxMosquitoCount - initMosquitoCount;
@@ -112,6 +111,7 @@ public class AedesBreedingController : MonoSingleton<AedesBreedingController>
 			}
 
             GameContext.Instance.GamePlayModel.AedesMinions.Add(mosquito);
+            GameContext.Instance.GamePlayModel.PlayerModel.SpawnedMosquitoes++;
 
             GameObject sfx = (GameObject)Instantiate(CommonResources.Instance.VillagerAttackEffect);
 

@@ -355,10 +355,10 @@ public class EventsModel : Singleton<EventsModel>
 		if (GameContext.Instance.GamePlayModel.PlayerModel.EnableScienceFact > 0)
 		{
 			//collect flower
+			AppearFlower.IsSatisfied = AppearFlower.IsSatisfied || m_debugCheat.IsActiveFirstFlower;
 			if (AppearFlower.IsSatisfied && AppearFlower.IsFirstTime)
 			{
 				AppearFlower.IsFirstTime = false;
-				AppearFlower.IsSatisfied = AppearFlower.IsSatisfied || m_debugCheat.IsActiveFirstFlower;
 				if (AppearFlower.IsSatisfied)
 				{
 					m_listEventNeedShowGUI.Add(AppearFlower);

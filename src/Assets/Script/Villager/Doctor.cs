@@ -159,7 +159,7 @@ public class Doctor : Villager {
 				foreach(Villager neighbor in GameContext.Instance.GamePlayModel.Villagers) {
 					if (neighbor.TypeId == 1) {
 						if (neighbor.RVOId == pair.Value.id_ && HealSpecific(neighbor)) {
-							break;
+							return;
 						}
 					}
 				}

@@ -146,6 +146,7 @@ public class Exterminator : Villager {
 		
 		AnimatorStateInfo info = m_animator.GetCurrentAnimatorStateInfo(0);
 		if (info.nameHash == ANIM_FLYUP && info.normalizedTime >= 1f) {
+			m_randomFlyDestination = GameContext.Instance.GamePlayModel.TileMap.GetRandomPosition();
 			m_state = EState.FLYING;
 		}
 		

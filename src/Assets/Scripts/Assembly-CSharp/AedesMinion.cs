@@ -46,7 +46,7 @@ public class AedesMinion : MonoBehaviour
 		}
 		set
 		{
-			m_age = 0;
+			m_age = value;
 		}
 	}
 

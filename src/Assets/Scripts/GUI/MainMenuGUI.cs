@@ -14,6 +14,7 @@ public class MainMenuGUI : GUINode
 
     void Awake()
     {
+        base.Awake();
         m_activeTimeOut = 0f;
         m_alphaTween = m_logoGame.GetComponent<TweenAlpha>();
 

@@ -8,6 +8,7 @@ public class RuleToPlayGUI : GUINode
 
     private void Awake()
     {
+        base.Awake();
         Reload();
     }
 

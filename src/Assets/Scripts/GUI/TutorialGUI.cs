@@ -66,7 +66,7 @@ public class TutorialGUI : GUINode
 
         if (Input.GetMouseButtonUp(0))
         {
-            if (m_currentIndexPage < TutorialPages.Length)
+            if (m_currentIndexPage < TutorialPages.Length - 1)
             {
                 m_currentIndexPage++;
                 ShowPage(m_currentIndexPage);

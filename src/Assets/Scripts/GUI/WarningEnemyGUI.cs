@@ -11,6 +11,7 @@ public class WarningEnemyGUI : GUINode
 
     void Awake()
     {
+        base.Awake();
         Reload();
     }
 

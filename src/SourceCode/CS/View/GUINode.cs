@@ -10,7 +10,7 @@ public abstract class GUINode : MonoBehaviour {
         get { return this.m_panel; }
 	}
 	
-	void Awake() {
+	protected void Awake() {
 		this.m_panel = this.GetComponent<UIPanel>();
 	}
 }

@@ -19,6 +19,7 @@ public class IngameHUDGUI : GUINode {
     private TweenAlpha m_tweenAlpha;
 
     public void Awake(){
+		base.Awake();
 		m_tweenAlpha = ObjectVirusDescription.GetComponent<TweenAlpha>();
 		Reload();
     }

@@ -82,6 +82,7 @@ public class Scientist : Villager
 				{
 					AedesBountyItem bountyItem = GameContext.Instance.GamePlayModel.AedesBountyItems[Random.Range(0, GameContext.Instance.GamePlayModel.AedesBountyItems.Count)];
 					m_navigationPathIndex = 0;
+					m_prevPos = Vector3.one * float.MaxValue; // no step on this path yet
 					m_navigationPath = new NavMeshPath();
 					NavMesh.CalculatePath(transform.localPosition, bountyItem.transform.localPosition, -1, m_navigationPath);
 					if (m_navigationPath.status != NavMeshPathStatus.PathComplete)
@@ -133,7 +134,7 @@ public class Scientist : Villager
 		RVO.Simulator.Instance.setAgentPrefVelocity(m_rvoId, Vector3.zero);
 		if (m_navigationPath == null)
 		{
-			ReturnToUniversity();
+			m_state = EState.WANDER;
 		}
 		else 
 		{
@@ -149,7 +150,7 @@ public class Scientist : Villager
 		if (m_navigationPath == null)
 		{
 			RVO.Simulator.Instance.setAgentPositionUnity3D(m_rvoId, transform.localPosition);
-			Waypoint	wp = GameContext.Instance.GamePlayModel.TileMap.GetRandomUniversity();
+			Waypoint	wp = m_occupyingWaypoint;
 			University	university = (University)wp;
 			university.CollectAedesBountyItem(6);
 			m_state = EState.WANDER;
@@ -233,6 +234,7 @@ public class Scientist : Villager
 
 		m_occupyingWaypoint = GameContext.Instance.GamePlayModel.TileMap.GetRandomUniversity();
 		m_navigationPathIndex = 0;
+		m_prevPos = Vector3.one * float.MaxValue; // no step on this path yet
 		m_navigationPath = new NavMeshPath();
 		NavMesh.CalculatePath(transform.localPosition, m_occupyingWaypoint.transform.localPosition, -1, m_navigationPath);
 		if (m_navigationPath.status != NavMeshPathStatus.PathComplete)

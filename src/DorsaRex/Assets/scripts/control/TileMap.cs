@@ -78,9 +78,10 @@ public class TileMap
 		m_nodes.Clear();
 		m_nodesList.Clear();
 		
-		m_bounds = new Bounds();
+		Renderer[] renderers = groundObject.GetComponentsInChildren<Renderer>();
+		m_bounds = renderers.Length > 0 ? renderers[0].bounds : new Bounds();
 		
-		foreach (Renderer renderer in groundObject.GetComponentsInChildren<Renderer>())
+		foreach (Renderer renderer in renderers)
 		{
 			m_bounds.Encapsulate( renderer.bounds );
 		}

@@ -49,7 +49,6 @@ public class HumanBreedingController : MonoSingleton<HumanBreedingController>
 			GameContext.Instance.GamePlayModel.BreedingModel.InstantMosquitoBreed ++;
 		}
 		instantCount = GameContext.Instance.GamePlayModel.BreedingModel.InstantMosquitoBreed;
-		GameContext.Instance.GamePlayModel.PlayerModel.SpawnedMosquitoes += instantCount;
 		if (currentCount + instantCount > GameContext.Instance.MasterDataModel.MaxAedesMinions)
 		{
 			instantCount = GameContext.Instance.MasterDataModel.MaxAedesMinions - currentCount;
@@ -60,6 +59,7 @@ public class HumanBreedingController : MonoSingleton<HumanBreedingController>
 			AedesMale aedes = AedesMale.Spawn(SceneContent);
 			aedes.SetStartingLocation(GameContext.Instance.GamePlayModel.TileMap.GetRandomPosition());
 			m_totalAedesBreed ++;
+			GameContext.Instance.GamePlayModel.PlayerModel.SpawnedMosquitoes ++;
 			if (m_totalAedesBreed % GameContext.Instance.MasterDataModel.InfectedAedesBreedRate == 0)
 			{
 				aedes.InfectedType = 1 << UnityEngine.Random.Range(0, 4);
