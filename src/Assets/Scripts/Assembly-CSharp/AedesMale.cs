@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class AedesMale : AedesMinion
@@ -14,9 +13,9 @@ public class AedesMale : AedesMinion
 
 	public static AedesMale Spawn(Transform root)
 	{
-		var gameObject = UnityEngine.Object.Instantiate(CommonResources.Instance.AedesMalePrefab) as GameObject;
-		gameObject.transform.parent = root;
-		return gameObject.GetComponent<AedesMale>();
+		GameObject obj = UnityEngine.Object.Instantiate(CommonResources.Instance.AedesMalePrefab) as GameObject;
+		obj.transform.parent = root;
+		return obj.GetComponent<AedesMale>();
 	}
 
 	public override void SetStartingLocation(Vector3 pos)
@@ -25,10 +24,10 @@ public class AedesMale : AedesMinion
 		m_desiredLocation = GameContext.Instance.GamePlayModel.TileMap.GetRandomPosition();
 		if (m_rvoId < 0)
 		{
-			float num = 0.25f;
-			float num2 = 1f;
-			RVO.Simulator.Instance.setAgentDefaults(num2, 30, 30f, 10f, num, m_movingSpeed, RVO.Vector2.Zero);
-			m_rvoId = RVO.Simulator.Instance.addAgent(transform.localPosition, 2);
+			float radius = 0.25f;
+			float neighborDist = 1f;
+			RVO.Simulator.Instance.setAgentDefaults(neighborDist, 30, 30f, 10f, radius, m_movingSpeed, RVO.Vector2.Zero);
+			m_rvoId = RVO.Simulator.Instance.addAgent(transform.localPosition, RVO_MASK);
 			RVO.Simulator.Instance.setAgentPrefVelocity(m_rvoId, Vector3.zero);
 		}
 		m_age = GameContext.Instance.MasterDataModel.GetRandomAedesAge();
@@ -37,7 +36,7 @@ public class AedesMale : AedesMinion
 
 	protected override void UpdateIdle()
 	{
-		if ((bool)m_desiredTarget && m_desiredTarget.Life <= 0)
+		if (m_desiredTarget != null && m_desiredTarget.Life <= 0)
 		{
 			m_desiredTarget = null;
 		}
@@ -53,7 +52,7 @@ public class AedesMale : AedesMinion
 		{
 			m_desiredTarget = GameContext.Instance.GamePlayModel.Villagers[UnityEngine.Random.Range(0, GameContext.Instance.GamePlayModel.Villagers.Count)];
 		}
-		if ((bool)m_desiredTarget)
+		if (m_desiredTarget != null)
 		{
 			m_desiredLocation = m_desiredTarget.transform.localPosition;
 		}
@@ -63,34 +62,34 @@ public class AedesMale : AedesMinion
 		}
 		else
 		{
-			Vector3 vector = m_desiredLocation - transform.localPosition;
-			vector.y = 0f;
-			vector = ((!(vector.sqrMagnitude > 0.02f)) ? Vector3.zero : vector.normalized);
-			RVO.Simulator.Instance.setAgentPrefVelocity(m_rvoId, vector * m_movingSpeed);
-			Vector3 agentPositionUnity3D = RVO.Simulator.Instance.getAgentPositionUnity3D(m_rvoId);
-			agentPositionUnity3D.y = GameContext.Instance.MasterDataModel.AedesFlyHeight;
+			Vector3 direction = m_desiredLocation - transform.localPosition;
+			direction.y = 0f;
+			direction = (direction.sqrMagnitude > 0.02f) ? direction.normalized : Vector3.zero;
+			RVO.Simulator.Instance.setAgentPrefVelocity(m_rvoId, direction * m_movingSpeed);
+			Vector3 agentPosition = RVO.Simulator.Instance.getAgentPositionUnity3D(m_rvoId);
+			agentPosition.y = GameContext.Instance.MasterDataModel.AedesFlyHeight;
 			FaceToDirection(RVO.Simulator.Instance.getAgentVelocityUnity3D(m_rvoId), Utils.TimeLinearScale(5f));
-			transform.localPosition = Vector3.Lerp(transform.localPosition, agentPositionUnity3D, Utils.TimeLinearScale(2f));
+			transform.localPosition = Vector3.Lerp(transform.localPosition, agentPosition, Utils.TimeLinearScale(2f));
 		}
 		m_age -= (int)(Time.deltaTime * 1000f);
 	}
 
 	protected override void UpdateAttack()
 	{
-		if ((bool)m_attackTarget && m_attackTarget.Life <= 0)
+		if (m_attackTarget != null && m_attackTarget.Life <= 0)
 		{
 			m_attackTarget = null;
 		}
 		RVO.Simulator.Instance.setAgentPrefVelocity(m_rvoId, Vector3.zero);
-		if ((bool)m_attackTarget)
+		if (m_attackTarget != null)
 		{
-			Vector3 toLocalPosition = m_attackTarget.transform.localPosition;
-			toLocalPosition.y += m_attackTarget.Height;
-			Vector3 v = toLocalPosition - transform.localPosition;
-			if (v.sqrMagnitude > SqrSensorRange)
+			Vector3 targetPosition = m_attackTarget.transform.localPosition;
+			targetPosition.y += m_attackTarget.Height;
+			Vector3 direction = targetPosition - transform.localPosition;
+			if (direction.sqrMagnitude > SqrSensorRange)
 			{
-				FaceToDirection(v, Utils.TimeLinearScale(5f));
-				transform.localPosition = Vector3.Lerp(transform.localPosition, toLocalPosition, Utils.TimeLinearScale(5f));
+				FaceToDirection(direction, Utils.TimeLinearScale(5f));
+				transform.localPosition = Vector3.Lerp(transform.localPosition, targetPosition, Utils.TimeLinearScale(5f));
 			}
 			else
 			{
@@ -106,29 +105,29 @@ public class AedesMale : AedesMinion
 
 	protected override void UpdateLanding()
 	{
-		if ((bool)m_attackTarget && m_attackTarget.Life <= 0)
+		if (m_attackTarget != null && m_attackTarget.Life <= 0)
 		{
 			m_attackTarget = null;
 		}
 		m_landingTimeOut -= (int)(Time.deltaTime * 1000f);
 		RVO.Simulator.Instance.setAgentPrefVelocity(m_rvoId, Vector3.zero);
-		if ((bool)m_attackTarget)
+		if (m_attackTarget != null)
 		{
-			Vector3 toLocalPosition = m_attackTarget.transform.localPosition;
-			toLocalPosition.y += m_attackTarget.Height * 0.75f;
-			Vector3 v = toLocalPosition - transform.localPosition;
-			FaceToDirection(v, Utils.TimeLinearScale(5f));
-			transform.localPosition = Vector3.Lerp(transform.localPosition, toLocalPosition, Utils.TimeLinearScale(10f));
+			Vector3 targetPosition = m_attackTarget.transform.localPosition;
+			targetPosition.y += m_attackTarget.Height * 0.75f;
+			Vector3 direction = targetPosition - transform.localPosition;
+			FaceToDirection(direction, Utils.TimeLinearScale(5f));
+			transform.localPosition = Vector3.Lerp(transform.localPosition, targetPosition, Utils.TimeLinearScale(10f));
 			if (m_landingTimeOut <= 0)
 			{
 				if (!m_attackTarget.IsInTheHouse)
 				{
-					var gameObject = UnityEngine.Object.Instantiate(CommonResources.Instance.VillagerAttackEffect) as GameObject;
-					gameObject.transform.parent = GameContext.Instance.GamePlayModel.SceneContentRoot;
-					gameObject.GetComponent<ExpiringObject>().AddChild(AttackFX[UnityEngine.Random.Range(0, AttackFX.Length)]);
-					Vector3 toLocalPosition2 = m_attackTarget.transform.localPosition;
-					toLocalPosition2.y += m_attackTarget.Height * 0.6f;
-					gameObject.transform.localPosition = toLocalPosition2;
+					GameObject fxRoot = UnityEngine.Object.Instantiate(CommonResources.Instance.VillagerAttackEffect) as GameObject;
+					fxRoot.transform.parent = GameContext.Instance.GamePlayModel.SceneContentRoot;
+					fxRoot.GetComponent<ExpiringObject>().AddChild(AttackFX[UnityEngine.Random.Range(0, AttackFX.Length)]);
+					Vector3 effectPosition = m_attackTarget.transform.localPosition;
+					effectPosition.y += m_attackTarget.Height * 0.6f;
+					fxRoot.transform.localPosition = effectPosition;
 				}
 				GameContext.Instance.GamePlayModel.PlayerModel.AddLife(GameContext.Instance.MasterDataModel.MinionLifeLeech);
 				if (m_infectedType == 0)
@@ -156,11 +155,11 @@ public class AedesMale : AedesMinion
 		if (m_attackTimeOut <= 0)
 		{
 			m_attackTimeOut = GameContext.Instance.MasterDataModel.AedesAttackTimeOut;
-			foreach (RVO.Agent item in (IEnumerable<RVO.Agent>)RVO.Simulator.Instance.getAgentEnemyNeighbors(m_rvoId))
+			foreach (RVO.Agent neighbor in RVO.Simulator.Instance.getAgentEnemyNeighbors(m_rvoId))
 			{
 				foreach (Villager villager in GameContext.Instance.GamePlayModel.Villagers)
 				{
-					if (villager.Life > 0 && villager.RVOId == item.id_)
+					if (villager.Life > 0 && villager.RVOId == neighbor.id_)
 					{
 						m_desiredLocation = GameContext.Instance.GamePlayModel.TileMap.GetRandomPosition();
 						m_desiredTarget = null;
@@ -194,17 +193,17 @@ public class AedesMale : AedesMinion
 			{
 				localPosition = transform.localPosition;
 				localPosition.y = GameContext.Instance.GamePlayModel.TileMap.SampleTerrainHeight(localPosition);
-				AedesBountyItem[] array = (AedesBountyItem[])UnityEngine.Object.FindObjectsOfType(typeof(AedesBountyItem));
-				if (array.Length < GameContext.Instance.MasterDataModel.MaxAedesBountyItems)
+				AedesBountyItem[] bountyItems = (AedesBountyItem[])UnityEngine.Object.FindObjectsOfType(typeof(AedesBountyItem));
+				if (bountyItems.Length < GameContext.Instance.MasterDataModel.MaxAedesBountyItems)
 				{
 					NavMeshPath path = new NavMeshPath();
 					NavMesh.CalculatePath((GameContext.Instance.GamePlayModel.PlayerScientist == null) ? GameContext.Instance.GamePlayModel.Scientist.transform.localPosition : GameContext.Instance.GamePlayModel.PlayerScientist.transform.localPosition, localPosition, -1, path);
 					if (path.status == NavMeshPathStatus.PathComplete)
 					{
-						var gameObject2 = UnityEngine.Object.Instantiate(CommonResources.Instance.AedesBountyItem) as GameObject;
-						gameObject2.transform.parent = GameContext.Instance.GamePlayModel.SceneContentRoot;
-						gameObject2.transform.localPosition = localPosition;
-						GameContext.Instance.GamePlayModel.AedesBountyItems.Add(gameObject2.GetComponent<AedesBountyItem>());
+						GameObject bountyItem = UnityEngine.Object.Instantiate(CommonResources.Instance.AedesBountyItem) as GameObject;
+						bountyItem.transform.parent = GameContext.Instance.GamePlayModel.SceneContentRoot;
+						bountyItem.transform.localPosition = localPosition;
+						GameContext.Instance.GamePlayModel.AedesBountyItems.Add(bountyItem.GetComponent<AedesBountyItem>());
 					}
 				}
 			}

@@ -159,7 +159,7 @@ public class AedesMinion : MonoBehaviour
 
 	public void FaceToDirection(Vector3 direction, float speed)
 	{
-		FaceTo(Mathf.Atan2(direction.x, direction.z) * 57.29578f, speed);
+		FaceTo(Mathf.Atan2(direction.x, direction.z) * Mathf.Rad2Deg, speed);
 	}
 
 	public void TakeHit(Villager attacker)
@@ -169,7 +169,7 @@ public class AedesMinion : MonoBehaviour
 
 	public void Ensnared()
 	{
-		m_movingSpeed += (0f - m_movingSpeed) * Utils.TimeLinearScale(GameContext.Instance.MasterDataModel.CurtainEffectiveness);
+		m_movingSpeed += -m_movingSpeed * Utils.TimeLinearScale(GameContext.Instance.MasterDataModel.CurtainEffectiveness);
 	}
 
 	public void TakeHit(int damage)

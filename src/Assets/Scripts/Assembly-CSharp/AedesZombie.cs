@@ -13,9 +13,9 @@ public class AedesZombie : AedesMinion
 
 	public static AedesZombie Spawn(Transform root)
 	{
-		var gameObject = UnityEngine.Object.Instantiate(CommonResources.Instance.AedesZombiePrefab) as GameObject;
-		gameObject.transform.parent = root;
-		return gameObject.GetComponent<AedesZombie>();
+		GameObject obj = UnityEngine.Object.Instantiate(CommonResources.Instance.AedesZombiePrefab) as GameObject;
+		obj.transform.parent = root;
+		return obj.GetComponent<AedesZombie>();
 	}
 
 	public override void SetStartingLocation(Vector3 pos)
@@ -25,10 +25,10 @@ public class AedesZombie : AedesMinion
 		m_state = EState.IDLE;
 		if (m_rvoId < 0)
 		{
-			float num = 0.25f;
-			float num2 = 1f;
-			RVO.Simulator.Instance.setAgentDefaults(num2, 30, 30f, 10f, num, m_movingSpeed, RVO.Vector2.Zero);
-			m_rvoId = RVO.Simulator.Instance.addAgent(transform.localPosition, 2);
+			float radius = 0.25f;
+			float neighborDist = 1f;
+			RVO.Simulator.Instance.setAgentDefaults(neighborDist, 30, 30f, 10f, radius, m_movingSpeed, RVO.Vector2.Zero);
+			m_rvoId = RVO.Simulator.Instance.addAgent(transform.localPosition, RVO_MASK);
 			RVO.Simulator.Instance.setAgentPrefVelocity(m_rvoId, Vector3.zero);
 		}
 	}
@@ -53,14 +53,14 @@ public class AedesZombie : AedesMinion
 		}
 		else
 		{
-			Vector3 vector = m_desiredLocation - transform.localPosition;
-			vector.y = 0f;
-			vector = ((!(vector.sqrMagnitude > 0.02f)) ? Vector3.zero : vector.normalized);
-			RVO.Simulator.Instance.setAgentPrefVelocity(m_rvoId, vector * m_movingSpeed);
-			Vector3 agentPositionUnity3D = RVO.Simulator.Instance.getAgentPositionUnity3D(m_rvoId);
-			agentPositionUnity3D.y = GameContext.Instance.MasterDataModel.AedesFlyHeight;
+			Vector3 direction = m_desiredLocation - transform.localPosition;
+			direction.y = 0f;
+			direction = (direction.sqrMagnitude > 0.02f) ? direction.normalized : Vector3.zero;
+			RVO.Simulator.Instance.setAgentPrefVelocity(m_rvoId, direction * m_movingSpeed);
+			Vector3 agentPosition = RVO.Simulator.Instance.getAgentPositionUnity3D(m_rvoId);
+			agentPosition.y = GameContext.Instance.MasterDataModel.AedesFlyHeight;
 			FaceToDirection(RVO.Simulator.Instance.getAgentVelocityUnity3D(m_rvoId), Utils.TimeLinearScale(5f));
-			transform.localPosition = Vector3.Lerp(transform.localPosition, agentPositionUnity3D, Utils.TimeLinearScale(2f));
+			transform.localPosition = Vector3.Lerp(transform.localPosition, agentPosition, Utils.TimeLinearScale(2f));
 		}
 		m_age -= (int)(Time.deltaTime * 1000f);
 		m_attackCooldown -= (int)(Time.deltaTime * 1000f);
@@ -70,9 +70,9 @@ public class AedesZombie : AedesMinion
 			if (GameContext.Instance.GamePlayModel.Player != null)
 			{
 				Vector3 localPosition = GameContext.Instance.GamePlayModel.Player.transform.localPosition;
-				Vector3 v = transform.localPosition - localPosition;
-				v.y = 0f;
-				if (v.sqrMagnitude < GameContext.Instance.MasterDataModel.AedesZombieSqrAttackRange)
+				Vector3 offset = transform.localPosition - localPosition;
+				offset.y = 0f;
+				if (offset.sqrMagnitude < GameContext.Instance.MasterDataModel.AedesZombieSqrAttackRange)
 				{
 					GameContext.Instance.GamePlayModel.PlayerModel.Life -= GameContext.Instance.MasterDataModel.AedesZombieAttackStrength;
 				}
@@ -83,9 +83,9 @@ public class AedesZombie : AedesMinion
 				{
 					continue;
 				}
-				Vector3 v2 = transform.localPosition - aedesMinion.transform.localPosition;
-				v2.y = 0f;
-				if (v2.sqrMagnitude < GameContext.Instance.MasterDataModel.AedesZombieSqrAttackRange)
+				Vector3 offset = transform.localPosition - aedesMinion.transform.localPosition;
+				offset.y = 0f;
+				if (offset.sqrMagnitude < GameContext.Instance.MasterDataModel.AedesZombieSqrAttackRange)
 				{
 					aedesMinion.Age -= GameContext.Instance.MasterDataModel.AedesZombieAttackStrength;
 				}

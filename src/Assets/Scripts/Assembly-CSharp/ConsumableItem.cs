@@ -39,10 +39,10 @@ public class ConsumableItem : MonoBehaviour
 			m_animator = GetComponentInChildren<Animator>();
 		}
 		m_currentAnimation = ANIM_APPEAR;
-		m_state = 0;
+		m_state = STATE_APPEAR;
 		if (m_animator == null)
 		{
-			base.transform.localScale = Vector3.zero;
+			transform.localScale = Vector3.zero;
 		}
 		m_vanishStep = 0;
 	}
@@ -51,16 +51,16 @@ public class ConsumableItem : MonoBehaviour
 	{
 		switch (m_state)
 		{
-		case 0:
+		case STATE_APPEAR:
 			UpdateAppear();
 			break;
-		case 1:
+		case STATE_IDLE:
 			UpdateIdle();
 			break;
-		case 2:
+		case STATE_VANISH:
 			UpdateVanish();
 			break;
-		case 3:
+		case STATE_EATEN:
 			UpdateEaten();
 			break;
 		}
@@ -70,10 +70,10 @@ public class ConsumableItem : MonoBehaviour
 	{
 		if (m_animator == null)
 		{
-			base.transform.localScale += (Vector3.one - base.transform.localScale) * Utils.TimeLinearScale(10f);
-			if (base.transform.localScale.sqrMagnitude > 0.81f)
+			transform.localScale += (Vector3.one - transform.localScale) * Utils.TimeLinearScale(10f);
+			if (transform.localScale.sqrMagnitude > 0.81f)
 			{
-				m_state = 1;
+				m_state = STATE_IDLE;
 			}
 		}
 		else
@@ -81,7 +81,7 @@ public class ConsumableItem : MonoBehaviour
 			SetAnimation(ANIM_APPEAR);
 			if (IsCurrentAnimationPlaying() && GetCurrentAnimationTime() >= 1f)
 			{
-				m_state = 1;
+				m_state = STATE_IDLE;
 			}
 		}
 	}
@@ -90,7 +90,7 @@ public class ConsumableItem : MonoBehaviour
 	{
 		if (m_animator == null)
 		{
-			base.transform.localScale += (Vector3.one - base.transform.localScale) * Utils.TimeLinearScale(10f);
+			transform.localScale += (Vector3.one - transform.localScale) * Utils.TimeLinearScale(10f);
 		}
 		else
 		{
@@ -99,7 +99,7 @@ public class ConsumableItem : MonoBehaviour
 		m_vanishTimeOut -= (int)(Time.deltaTime * 1000f);
 		if (m_vanishTimeOut <= 0)
 		{
-			m_state = 2;
+			m_state = STATE_VANISH;
 		}
 		UpdateCollision();
 	}
@@ -110,17 +110,17 @@ public class ConsumableItem : MonoBehaviour
 		{
 			if (m_vanishStep == 0)
 			{
-				base.transform.localScale += (Vector3.one * 1.5f - base.transform.localScale) * Utils.TimeLinearScale(10f);
-				if (base.transform.localScale.sqrMagnitude > 6f)
+				transform.localScale += (Vector3.one * 1.5f - transform.localScale) * Utils.TimeLinearScale(10f);
+				if (transform.localScale.sqrMagnitude > 6f)
 				{
 					m_vanishStep++;
 				}
 				return;
 			}
-			base.transform.localScale += (Vector3.zero - base.transform.localScale) * Utils.TimeLinearScale(10f);
-			if (base.transform.localScale.sqrMagnitude < 0.01f)
+			transform.localScale += (Vector3.zero - transform.localScale) * Utils.TimeLinearScale(10f);
+			if (transform.localScale.sqrMagnitude < 0.01f)
 			{
-				UnityEngine.Object.Destroy(base.gameObject);
+				UnityEngine.Object.Destroy(gameObject);
 			}
 		}
 		else
@@ -128,7 +128,7 @@ public class ConsumableItem : MonoBehaviour
 			SetAnimation(ANIM_DISAPPEAR);
 			if (IsCurrentAnimationPlaying() && GetCurrentAnimationTime() >= 1f)
 			{
-				UnityEngine.Object.Destroy(base.gameObject);
+				UnityEngine.Object.Destroy(gameObject);
 			}
 		}
 	}
@@ -144,7 +144,7 @@ public class ConsumableItem : MonoBehaviour
 			SetAnimation(ANIM_EAT);
 			if (IsCurrentAnimationPlaying() && GetCurrentAnimationTime() >= 1f)
 			{
-				UnityEngine.Object.Destroy(base.gameObject);
+				UnityEngine.Object.Destroy(gameObject);
 			}
 		}
 	}
@@ -156,20 +156,20 @@ public class ConsumableItem : MonoBehaviour
 			return;
 		}
 		Vector3 localPosition = GameContext.Instance.GamePlayModel.Player.transform.localPosition;
-		Vector3 v = localPosition - base.transform.localPosition;
-		v.y = 0f;
-		if (v.sqrMagnitude < GameContext.Instance.MasterDataModel.SqrConsumeableItemCollisionSize)
+		Vector3 distance = localPosition - transform.localPosition;
+		distance.y = 0f;
+		if (distance.sqrMagnitude < GameContext.Instance.MasterDataModel.SqrConsumeableItemCollisionSize)
 		{
 			if (GameContext.Instance.GamePlayModel.Player != null)
 			{
 				GameContext.Instance.GamePlayModel.Player.OnTakeItem();
 			}
 			OnCollision();
-			var gameObject = UnityEngine.Object.Instantiate(CommonResources.Instance.ItemConsumeEffect) as GameObject;
-			gameObject.transform.parent = GameContext.Instance.GamePlayModel.SceneContentRoot;
-			gameObject.transform.localPosition = localPosition;
-			gameObject.GetComponent<ExpiringFollowingObject>().AddChild(HitPrefab, GameContext.Instance.GamePlayModel.Player.transform);
-			m_state = 3;
+			GameObject effect = UnityEngine.Object.Instantiate(CommonResources.Instance.ItemConsumeEffect) as GameObject;
+			effect.transform.parent = GameContext.Instance.GamePlayModel.SceneContentRoot;
+			effect.transform.localPosition = localPosition;
+			effect.GetComponent<ExpiringFollowingObject>().AddChild(HitPrefab, GameContext.Instance.GamePlayModel.Player.transform);
+			m_state = STATE_EATEN;
 		}
 	}
 

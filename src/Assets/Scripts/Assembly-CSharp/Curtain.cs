@@ -12,7 +12,7 @@ public class Curtain : MonoBehaviour
 		if (TimeOut <= 0)
 		{
 			UnityEngine.Object.Destroy(gameObject);
-			if ((bool)OccupyingHouse)
+			if (OccupyingHouse != null)
 			{
 				OccupyingHouse.HasCurtain = false;
 			}
@@ -22,19 +22,19 @@ public class Curtain : MonoBehaviour
 		{
 			if (aedesMinion.Age > 0)
 			{
-				Vector3 v = aedesMinion.transform.localPosition - base.transform.localPosition;
-				v.y = 0f;
-				if (v.sqrMagnitude < GameContext.Instance.MasterDataModel.SqrCurtainRange)
+				Vector3 distance = aedesMinion.transform.localPosition - transform.localPosition;
+				distance.y = 0f;
+				if (distance.sqrMagnitude < GameContext.Instance.MasterDataModel.SqrCurtainRange)
 				{
 					aedesMinion.Ensnared();
 				}
 			}
 		}
-		if ((bool)GameContext.Instance.GamePlayModel.Player)
+		if (GameContext.Instance.GamePlayModel.Player != null)
 		{
-			Vector3 v2 = GameContext.Instance.GamePlayModel.Player.transform.localPosition - base.transform.localPosition;
-			v2.y = 0f;
-			if (v2.sqrMagnitude < GameContext.Instance.MasterDataModel.SqrCurtainRange)
+			Vector3 distance = GameContext.Instance.GamePlayModel.Player.transform.localPosition - transform.localPosition;
+			distance.y = 0f;
+			if (distance.sqrMagnitude < GameContext.Instance.MasterDataModel.SqrCurtainRange)
 			{
 				GameContext.Instance.GamePlayModel.Player.Ensnared();
 			}
