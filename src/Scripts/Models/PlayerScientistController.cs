@@ -64,7 +64,7 @@ public class PlayerScientistController : MonoBehaviour
 	{
 		GameObject prefab = (GameObject) Resources.Load("Player/PlayerScientist");
 		GameObject instance = (GameObject) MonoBehaviour.Instantiate(prefab);
-		PlayerScientistController controller = (PlayerScientistController) instance.GetComponent<PlayerScientistController>();
+		PlayerScientistController controller = instance.GetComponent<PlayerScientistController>();
 		controller.transform.parent = GameContext.Instance.GamePlayModel.SceneContentRoot;
 		controller.transform.localPosition = location;
 		controller.m_targetPosition = location;
@@ -77,9 +77,9 @@ public class PlayerScientistController : MonoBehaviour
 		m_minigameRoot = GameObject.Find("MinigameRoot");
 		m_minigameStarSpawnDirection = UnityEngine.Random.Range(0, 360);
 		
-		m_animator = (Animator) GetComponent<Animator>();
+		m_animator = GetComponent<Animator>();
 		if (m_animator == null) {
-			m_animator = (Animator) GetComponentInChildren<Animator>();	
+			m_animator = GetComponentInChildren<Animator>();	
 		}
 		m_currentAnimation = 0;
 		
@@ -231,9 +231,9 @@ public class PlayerScientistController : MonoBehaviour
 			
 			GameObject enhanceEffect = MonoBehaviour.Instantiate(UniversityEnhancePrefab) as GameObject;
 			enhanceEffect.transform.parent = GameContext.Instance.GamePlayModel.SceneContentRoot;
-			Vector3 unviersityLocation = university.transform.localPosition;
-			unviersityLocation.y = GameContext.Instance.GamePlayModel.TileMap.SampleTerrainHeight(unviersityLocation) + 0.5f;
-			enhanceEffect.transform.localPosition = unviersityLocation;
+			Vector3 universityLocation = university.transform.localPosition;
+			universityLocation.y = GameContext.Instance.GamePlayModel.TileMap.SampleTerrainHeight(universityLocation) + 0.5f;
+			enhanceEffect.transform.localPosition = universityLocation;
 			
 			m_state = STATE_IDLE;
 		}
@@ -381,7 +381,7 @@ public class PlayerScientistController : MonoBehaviour
 			m_state = STATE_COLLECT;
 			m_bountyItem = item;
 			
-			m_bountyItem.TimeOut = 60 * 1000;
+			m_bountyItem.TimeOut = GameContext.Instance.MasterDataModel.AedesBountyItemTime;
 		}
 	}
 	
@@ -401,7 +401,7 @@ public class PlayerScientistController : MonoBehaviour
 			m_minigameStarSpawnDirection += 360;
 		}
 		
-		star.transform.localPosition = (Vector3) (source * 160.0f);
+		star.transform.localPosition = source * 160.0f;
 		
 		MinigameStar s = star.GetComponent<MinigameStar>();
 		s.PlayerScientist = this;
@@ -422,7 +422,7 @@ public class PlayerScientistController : MonoBehaviour
 			//Check no teacher on the map
 			bool teacherOnMap = false;
 			foreach (Villager villager in GameContext.Instance.GamePlayModel.Villagers) {
-				if (villager.TypeId == 2) {
+				if (villager.TypeId == Teacher.TYPE_ID) {
 					teacherOnMap = true;
 					break;
 				}
@@ -445,7 +445,7 @@ public class PlayerScientistController : MonoBehaviour
 			
 			bool teacherOnMap = false;
 			foreach (Villager villager in GameContext.Instance.GamePlayModel.Villagers) {
-				if (villager.TypeId == 2) {
+				if (villager.TypeId == Teacher.TYPE_ID) {
 					teacherOnMap = true;
 					break;
 				}
@@ -467,7 +467,7 @@ public class PlayerScientistController : MonoBehaviour
 			//Check no doctor on the map
 			bool doctorOnMap = false;
 			foreach (Villager villager in GameContext.Instance.GamePlayModel.Villagers) {
-				if (villager.TypeId == 4) {
+				if (villager.TypeId == Doctor.TYPE_ID) {
 					doctorOnMap = true;
 					break;
 				}
@@ -490,7 +490,7 @@ public class PlayerScientistController : MonoBehaviour
 			
 			bool doctorOnMap = false;
 			foreach (Villager villager in GameContext.Instance.GamePlayModel.Villagers) {
-				if (villager.TypeId == 4) {
+				if (villager.TypeId == Doctor.TYPE_ID) {
 					doctorOnMap = true;
 					break;
 				}
@@ -512,7 +512,7 @@ public class PlayerScientistController : MonoBehaviour
 			//Check no exterminator on the map
 			bool exterminatorOnMap = false;
 			foreach (Villager villager in GameContext.Instance.GamePlayModel.Villagers) {
-				if (villager.TypeId == 3) {
+				if (villager.TypeId == Exterminator.TYPE_ID) {
 					exterminatorOnMap = true;
 					break;
 				}
@@ -535,7 +535,7 @@ public class PlayerScientistController : MonoBehaviour
 			
 			bool exterminatorOnMap = false;
 			foreach (Villager villager in GameContext.Instance.GamePlayModel.Villagers) {
-				if (villager.TypeId == 3) {
+				if (villager.TypeId == Exterminator.TYPE_ID) {
 					exterminatorOnMap = true;
 					break;
 				}

@@ -117,7 +117,7 @@ public class Doctor : Villager {
 		
 		m_healingTimeOut -= (int)(Time.deltaTime * 1000);
 		if (m_healingTimeOut <= 0) {
-			GameObject obj = (GameObject) Instantiate(CommonResources.Instance.HealingEffect) as GameObject;
+			GameObject obj = (GameObject) Instantiate(CommonResources.Instance.HealingEffect);
 			obj.transform.parent = GameContext.Instance.GamePlayModel.SceneContentRoot;
 			obj.transform.localPosition =  m_patient.transform.localPosition;
 			obj.GetComponent<HealingEffect>().AttachedPosition = m_patient.transform;
@@ -154,10 +154,9 @@ public class Doctor : Villager {
 		}
 		if (m_occupyingWaypoint.TypeId != 1) {
 			
-			RVO.Simulator sim = RVO.Simulator.Instance;
-			foreach(KeyValuePair<float, RVO.Agent> pair in sim.getAgentNeighbors(m_rvoId)) {
+			foreach(KeyValuePair<float, RVO.Agent> pair in Simulator.Instance.getAgentNeighbors(m_rvoId)) {
 				foreach(Villager neighbor in GameContext.Instance.GamePlayModel.Villagers) {
-					if (neighbor.TypeId == 1) {
+					if (neighbor.TypeId == Adult.TYPE_ID) {
 						if (neighbor.RVOId == pair.Value.id_ && HealSpecific(neighbor)) {
 							return;
 						}

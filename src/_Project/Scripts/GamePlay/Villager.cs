@@ -143,8 +143,8 @@ public class Villager : MonoBehaviour {
         if (m_rvoId < 0)
         {
             float radius = 0.25f;
-            float maxSpeed = 1.0f;
-            Simulator.Instance.setAgentDefaults(maxSpeed, 30, 30.0f, 10.0f, radius, m_movingSpeed, RVO.Vector2.Zero);
+            float neighborDist = 1.0f;
+            Simulator.Instance.setAgentDefaults(neighborDist, 30, 30.0f, 10.0f, radius, m_movingSpeed, RVO.Vector2.Zero);
 
             m_rvoId = Simulator.Instance.addAgent(this.transform.localPosition, RVO_MASK);
             Simulator.Instance.setAgentPrefVelocity(m_rvoId, Vector3.zero);

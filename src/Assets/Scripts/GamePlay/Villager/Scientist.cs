@@ -13,7 +13,7 @@ public class Scientist : Villager
 	
 	private		AedesBountyItem	m_bountyItem;
 	
-	public static new Scientist Spawn(Transform root)
+	public static Scientist Spawn(Transform root)
 	{
 		GameObject go = (GameObject)Instantiate(CommonResources.Instance.ScientistPrefab);
 		go.transform.parent = root;
@@ -150,8 +150,7 @@ public class Scientist : Villager
 		if (m_navigationPath == null)
 		{
 			RVO.Simulator.Instance.setAgentPositionUnity3D(m_rvoId, transform.localPosition);
-			Waypoint	wp = m_occupyingWaypoint;
-			University	university = (University)wp;
+			University	university = (University)m_occupyingWaypoint;
 			university.CollectAedesBountyItem(6);
 			m_state = EState.WANDER;
 		}
@@ -204,7 +203,7 @@ public class Scientist : Villager
 		if (m_bountyItem == null && m_state != EState.RETURN_BOUNTY)
 		{
 			m_bountyItem = item;
-			m_bountyItem.TimeOut = 60000;
+			m_bountyItem.TimeOut = GameContext.Instance.MasterDataModel.AedesBountyItemTime;
 			m_state = EState.GET_BOUNTY;
 		}
 	}
@@ -213,7 +212,7 @@ public class Scientist : Villager
 	{
 		SetAnimation(ANIM_GET_BOUNTY);
 		
-		m_bountyItem.TimeOut = 60000;
+		m_bountyItem.TimeOut = GameContext.Instance.MasterDataModel.AedesBountyItemTime;
 
 		AnimatorStateInfo animInfo = m_animator.GetCurrentAnimatorStateInfo(0);
 		

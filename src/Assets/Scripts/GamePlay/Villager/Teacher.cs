@@ -11,7 +11,7 @@ public class Teacher : Villager
 	private		int				m_teachingTimeOut;
 	private		Villager		m_student;
 
-	public static new Teacher Spawn(Transform root)
+	public static Teacher Spawn(Transform root)
 	{
 		GameObject go = (GameObject)Instantiate(CommonResources.Instance.TeacherPrefab);
 		go.transform.parent = root;
@@ -171,7 +171,7 @@ public class Teacher : Villager
 					{
 						foreach (Villager villager in GameContext.Instance.GamePlayModel.Villagers)
 						{
-							if (villager.TypeId == 1 && villager.RVOId == item.Value.id_)
+							if (villager.TypeId == Adult.TYPE_ID && villager.RVOId == item.Value.id_)
 							{
 								PreachSpecific(villager);
 							}

@@ -493,9 +493,9 @@ public class PlayerController : MonoBehaviour
 	{
 		if (!villager.IsInTheHouse)
 		{
-			GameObject prefab = GameObject.Instantiate(CommonResources.Instance.HumanItemPrefab) as GameObject;
-			prefab.transform.parent = GameContext.Instance.GamePlayModel.SceneContentRoot;
-			prefab.GetComponent<HumanItem>().AttachedVillager = villager;
+			GameObject humanItem = GameObject.Instantiate(CommonResources.Instance.HumanItemPrefab) as GameObject;
+			humanItem.transform.parent = GameContext.Instance.GamePlayModel.SceneContentRoot;
+			humanItem.GetComponent<HumanItem>().AttachedVillager = villager;
 		}
 	}
 
