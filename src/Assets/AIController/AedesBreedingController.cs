@@ -67,11 +67,11 @@ public class AedesBreedingController : MonoSingleton<AedesBreedingController>
 
         //Villager Breeding
         int initVillagersCount = GameContext.Instance.GamePlayModel.Villagers.Count;
-        int maxVilagersCount = GameContext.Instance.MasterDataModel.MaxVillagers;
+        int maxVillagersCount = GameContext.Instance.MasterDataModel.MaxVillagers;
         spawnCount = GameContext.Instance.GamePlayModel.BreedingModel.InstantVillagerBreed;
 
-		if (initVillagersCount + spawnCount > maxVilagersCount)
-		    spawnCount = maxVilagersCount - initVillagersCount;
+		if (initVillagersCount + spawnCount > maxVillagersCount)
+		    spawnCount = maxVillagersCount - initVillagersCount;
 
         for (int i = 0; i < spawnCount; ++i)
         {

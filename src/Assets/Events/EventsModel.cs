@@ -15,7 +15,7 @@ public class EventCondition
 	public const int EVENT_DENGUE_ID = 6;
 	public const int EVENT_MOSQUITO_ID = 7;
 	public const int EVENT_BLOODSUCKING_ID = 8;
-	public const int EVENT_WOBLACHIA_ID = 9;
+	public const int EVENT_WOLBACHIA_ID = 9;
 	public const int EVENT_TUTORIAL_ID = 10;
 
     /// <summary>
@@ -83,47 +83,47 @@ public class EventsModel : Singleton<EventsModel>
     /// <summary>
     /// Teacher
     /// </summary>
-	public EventCondition AppearTeacher = new EventCondition((int)EventCondition.EVENT_TEACHER_ID);
+	public EventCondition AppearTeacher = new EventCondition(EventCondition.EVENT_TEACHER_ID);
     /// <summary>
     /// Doctor
     /// </summary>
-	public EventCondition AppearDoctor = new EventCondition((int)EventCondition.EVENT_DOCTOR_ID);
+	public EventCondition AppearDoctor = new EventCondition(EventCondition.EVENT_DOCTOR_ID);
     /// <summary>
     /// Exterminator
     /// </summary>
-	public EventCondition AppearExterminator = new EventCondition((int)EventCondition.EVENT_EXTERMINATOR_ID);
+	public EventCondition AppearExterminator = new EventCondition(EventCondition.EVENT_EXTERMINATOR_ID);
     /// <summary>
     /// Scientist
     /// </summary>
-	public EventCondition AppearScientist = new EventCondition((int)EventCondition.EVENT_SCIENTIST_ID);
+	public EventCondition AppearScientist = new EventCondition(EventCondition.EVENT_SCIENTIST_ID);
     /// <summary>
     /// Victim
     /// </summary>
-	public EventCondition AppearVictim = new EventCondition((int)EventCondition.EVENT_VICTIM_ID);
+	public EventCondition AppearVictim = new EventCondition(EventCondition.EVENT_VICTIM_ID);
     /// <summary>
     /// Flower
     /// </summary>
-	public EventCondition AppearFlower = new EventCondition((int)EventCondition.EVENT_FLOWER_ID);
+	public EventCondition AppearFlower = new EventCondition(EventCondition.EVENT_FLOWER_ID);
     /// <summary>
     /// Dengue
     /// </summary>
-	public EventCondition AppearDengue = new EventCondition((int)EventCondition.EVENT_DENGUE_ID);
+	public EventCondition AppearDengue = new EventCondition(EventCondition.EVENT_DENGUE_ID);
     /// <summary>
     /// Mosquito
     /// </summary>
-	public EventCondition AppearMosquito = new EventCondition((int)EventCondition.EVENT_MOSQUITO_ID);
+	public EventCondition AppearMosquito = new EventCondition(EventCondition.EVENT_MOSQUITO_ID);
     /// <summary>
     /// BloodSucking
     /// </summary>
-	public EventCondition AppearBloodSucking = new EventCondition((int)EventCondition.EVENT_BLOODSUCKING_ID);
+	public EventCondition AppearBloodSucking = new EventCondition(EventCondition.EVENT_BLOODSUCKING_ID);
     /// <summary>
     /// Wolbachia
     /// </summary>
-	public EventCondition AppearWolbachia = new EventCondition((int)EventCondition.EVENT_WOBLACHIA_ID);
+	public EventCondition AppearWolbachia = new EventCondition(EventCondition.EVENT_WOLBACHIA_ID);
 	/// <summary>
 	/// Tutorial
 	/// </summary>
-	public EventCondition AppearTutorial = new EventCondition((int)EventCondition.EVENT_TUTORIAL_ID);
+	public EventCondition AppearTutorial = new EventCondition(EventCondition.EVENT_TUTORIAL_ID);
     #endregion
 
     #region Fields
@@ -416,7 +416,7 @@ public class EventsModel : Singleton<EventsModel>
 
             switch (currentEvent.Id)
             {
-			case (int)EventCondition.EVENT_TEACHER_ID:
+			case EventCondition.EVENT_TEACHER_ID:
                     {
                         WarningEnemyGUI wgui = (WarningEnemyGUI)GUIManager.SharedInstance.Show(GUIManager.GUINames.WarningEnemyGUI);
 						wgui.SetContent(MasterDataModel.GetEnemyDescription(ENEMY_DESCRIPTION_TEACHER));
@@ -426,7 +426,7 @@ public class EventsModel : Singleton<EventsModel>
                         };
                     }
                     break;
-				case (int)EventCondition.EVENT_SCIENTIST_ID:
+				case EventCondition.EVENT_SCIENTIST_ID:
 					{
 						WarningEnemyGUI wgui = (WarningEnemyGUI)GUIManager.SharedInstance.Show(GUIManager.GUINames.WarningEnemyGUI);
 						wgui.SetContent(MasterDataModel.GetEnemyDescription(ENEMY_DESCRIPTION_SCIENTIST));
@@ -436,7 +436,7 @@ public class EventsModel : Singleton<EventsModel>
 						};
 					}
 					break;
-				case (int)EventCondition.EVENT_DOCTOR_ID:
+				case EventCondition.EVENT_DOCTOR_ID:
 				    {
 				        WarningEnemyGUI wgui = (WarningEnemyGUI)GUIManager.SharedInstance.Show(GUIManager.GUINames.WarningEnemyGUI);
 						wgui.SetContent(MasterDataModel.GetEnemyDescription(ENEMY_DESCRIPTION_DOCTOR));
@@ -446,7 +446,7 @@ public class EventsModel : Singleton<EventsModel>
 				        };
 				    }
 				    break;
-				case (int)EventCondition.EVENT_EXTERMINATOR_ID:
+				case EventCondition.EVENT_EXTERMINATOR_ID:
 				    {
 				        WarningEnemyGUI wgui = (WarningEnemyGUI)GUIManager.SharedInstance.Show(GUIManager.GUINames.WarningEnemyGUI);
 						wgui.SetContent(MasterDataModel.GetEnemyDescription(ENEMY_DESCRIPTION_EXTERMINATOR));
@@ -456,7 +456,7 @@ public class EventsModel : Singleton<EventsModel>
 				        };
 				    }
 				    break;
-				case (int)EventCondition.EVENT_VICTIM_ID:
+				case EventCondition.EVENT_VICTIM_ID:
 				    {
 						ScienceFactGUI sgui = (ScienceFactGUI)GUIManager.SharedInstance.Show(GUIManager.GUINames.ScienceFactGUI);
 						sgui.SetContent(MasterDataModel.GetFactDescription(FACT_DESCRIPTION_VICTIM));
@@ -466,7 +466,7 @@ public class EventsModel : Singleton<EventsModel>
 				        };
 				    }
 				    break;
-				case (int)EventCondition.EVENT_FLOWER_ID:
+				case EventCondition.EVENT_FLOWER_ID:
 				    {
 						ScienceFactGUI sgui = (ScienceFactGUI)GUIManager.SharedInstance.Show(GUIManager.GUINames.ScienceFactGUI);
 						sgui.SetContent(MasterDataModel.GetFactDescription(FACT_DESCRIPTION_COLLECT));
@@ -476,7 +476,7 @@ public class EventsModel : Singleton<EventsModel>
 				        };
 				    }
 				    break;
-				case (int)EventCondition.EVENT_DENGUE_ID:
+				case EventCondition.EVENT_DENGUE_ID:
 				    {
 						ScienceFactGUI sgui = (ScienceFactGUI)GUIManager.SharedInstance.Show(GUIManager.GUINames.ScienceFactGUI);
 						sgui.SetContent(MasterDataModel.GetFactDescription(FACT_DESCRIPTION_DENGUE_VIRUS));
@@ -486,7 +486,7 @@ public class EventsModel : Singleton<EventsModel>
 				        };
 				    }
 				    break;
-				case (int)EventCondition.EVENT_MOSQUITO_ID:
+				case EventCondition.EVENT_MOSQUITO_ID:
 				    {
 						ScienceFactGUI sgui = (ScienceFactGUI)GUIManager.SharedInstance.Show(GUIManager.GUINames.ScienceFactGUI);
 						sgui.SetContent(MasterDataModel.GetFactDescription(FACT_DESCRIPTION_AEDES_ABILITY));
@@ -496,7 +496,7 @@ public class EventsModel : Singleton<EventsModel>
 				        };
 				    }
 				    break;
-				case (int)EventCondition.EVENT_BLOODSUCKING_ID:
+				case EventCondition.EVENT_BLOODSUCKING_ID:
 				    {
 						ScienceFactGUI sgui = (ScienceFactGUI)GUIManager.SharedInstance.Show(GUIManager.GUINames.ScienceFactGUI);
 						sgui.SetContent(MasterDataModel.GetFactDescription(FACT_DESCRIPTION_BLOOD_SUCKING));
@@ -508,7 +508,7 @@ public class EventsModel : Singleton<EventsModel>
 				        };
 				    }
 				    break;
-				case (int)EventCondition.EVENT_WOBLACHIA_ID:
+				case EventCondition.EVENT_WOLBACHIA_ID:
 				    {
 						WarningEnemyGUI sgui = (WarningEnemyGUI)GUIManager.SharedInstance.Show(GUIManager.GUINames.WarningEnemyGUI);
 						sgui.SetContent(MasterDataModel.GetEnemyDescription(ENEMY_DESCRIPTION_WOLBACHIA));
@@ -518,7 +518,7 @@ public class EventsModel : Singleton<EventsModel>
 				        };
 				    }
 				    break;
-			case (int)EventCondition.EVENT_TUTORIAL_ID:
+			case EventCondition.EVENT_TUTORIAL_ID:
 				{
 					TutorialGUI sgui = (TutorialGUI)GUIManager.SharedInstance.Show(GUIManager.GUINames.TutorialGUI);
 					sgui.eventOnClose = delegate(TutorialGUI sender)

@@ -22,10 +22,10 @@ public class MasterDataModel
     public const int FACT_MOSQUITO_ID = 3;
     public const int FACT_BLOODSUCKING_ID = 4;
 
-    public static FactInfo GetFactDescription(int enemyID)
+    public static FactInfo GetFactDescription(int factID)
     {
         FactInfo info = new FactInfo();
-        switch (enemyID)
+        switch (factID)
         {
             case MasterDataModel.FACT_VICTIM_ID:
                 info.SpriteName = "teacher";

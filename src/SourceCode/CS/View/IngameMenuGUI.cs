@@ -36,10 +36,10 @@ public class IngameMenuGUI : GUINode
 	}
 
 	void ShowPanel(UIWidget panel){
-		foreach(UIWidget light in m_panelArray){
-			light.alpha = 1;
-			if(light.GetInstanceID() != panel.GetInstanceID()) {
-				light.alpha = 0;
+		foreach(UIWidget widget in m_panelArray){
+			widget.alpha = 1;
+			if(widget.GetInstanceID() != panel.GetInstanceID()) {
+				widget.alpha = 0;
 			}
 		}
 	}

@@ -33,7 +33,7 @@ public class ItemsSpawnerController : MonoBehaviour
                 new FastRandom.WeightValue(GameContext.Instance.MasterDataModel.BoosterSpawnWeight, 2),
                 new FastRandom.WeightValue(GameContext.Instance.MasterDataModel.VirusSpawnWeight, 3),
             };
-            int selWeight = (int)random.Roll(weightItems);
+            int selWeight = random.Roll(weightItems);
             switch(selWeight)
             {
                 case 1:

@@ -1,4 +1,4 @@
 public enum MapNodeType
 {
-	OBSTALCE
+	OBSTACLE
 }

@@ -45,7 +45,7 @@ public class MapNode
 	
 	public bool		IsPassable
 	{
-		get { return (Type != MapNodeType.OBSTALCE); }
+		get { return (Type != MapNodeType.OBSTACLE); }
 	}
 }
 
@@ -93,11 +93,11 @@ public class TileMap
 	{
 		uint hash = MapNode.GetPositionHash( node.Position + MapNode.DirectionVectors[direction]);
 		
-		MapNode neightbor = null;
+		MapNode neighbor = null;
 		
-		m_nodes.TryGetValue(hash, out neightbor);
+		m_nodes.TryGetValue(hash, out neighbor);
 		
-		node.Neighbors[direction] = neightbor;
+		node.Neighbors[direction] = neighbor;
 	}
 	
 	public void CollectTriggers ()

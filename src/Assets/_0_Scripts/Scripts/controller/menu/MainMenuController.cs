@@ -19,16 +19,16 @@ public class MainMenuController : MonoBehaviour
 			ChooseSideGUI chooseSideGUI = GUIManager.SharedInstance.Show(GUIManager.GUINames.ChooseSideGUI) as ChooseSideGUI;
 			chooseSideGUI.eventOnMosquitoButtonClick = delegate(ChooseSideGUI side)
 			{
-			RuleToPlayGUI ruleToPlayGUI = GUIManager.SharedInstance.Show(GUIManager.GUINames.RuleToPlayGUI) as RuleToPlayGUI;
-			ruleToPlayGUI.eventOnClose = delegate(RuleToPlayGUI sender)
-			{
-				GameContext.Instance.GamePlayModel.DestinationScene = "Adventure";
+				RuleToPlayGUI ruleToPlayGUI = GUIManager.SharedInstance.Show(GUIManager.GUINames.RuleToPlayGUI) as RuleToPlayGUI;
+				ruleToPlayGUI.eventOnClose = delegate(RuleToPlayGUI sender)
+				{
+					GameContext.Instance.GamePlayModel.DestinationScene = "Adventure";
 
-				GUIManager.SharedInstance.HideAll (true);
-				GUIManager.SharedInstance.Show(GUIManager.GUINames.LoadingGUI);
+					GUIManager.SharedInstance.HideAll (true);
+					GUIManager.SharedInstance.Show(GUIManager.GUINames.LoadingGUI);
 
-				Application.LoadLevelAdditive("GamePlay");
-			};
+					Application.LoadLevelAdditive("GamePlay");
+				};
 			};
 			chooseSideGUI.eventOnHumanButtonClick = delegate(ChooseSideGUI side)
 			{
