@@ -3,8 +3,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// One short test a job of PLAN.md, played from the scene a player starts in.
-public class JobTests
+// One short test for each thing a player does, played from the scene a player starts in.
+public class GameplayTests
 {
 	[Fact]
 	public void StartShowsTheMainMenuWithTheSavedSettingsAndInitialisesAds()
